@@ -155,7 +155,7 @@ namespace Taps.Controllers {
 
         void CompleteLevelAndSave() {
             levelManager.currentLevelGroup.CompleteLevel();
-            if (appManager.App.mode == AppMode.Demo) {
+            if (appManager.App.mode == AppMode.Trial) {
                 appManager.App.trialGamesUsed++;
             }
             // Games and time played are posted for every completion, before the level and campaign

@@ -55,7 +55,7 @@ namespace Taps.Managers
                     ShowSmallDialog("Leave Taps?", "Are you sure you wish to leave the game?\r\nAny progress you have made will be saved",
                         DialogType.YesNo, true, new List<string> { "Yes", "No" }, (controller, result) =>
                         {
-                            if (result == DialogResult.First)
+                            if (result == DialogResult.Left)
                             {
                                 Application.Quit();
                             }

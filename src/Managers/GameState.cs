@@ -1,0 +1,8 @@
+namespace Taps.Managers
+{
+    public enum GameState
+    {
+        Running,
+        GameOver
+    }
+}
