@@ -32,6 +32,12 @@ namespace UnityEngine
         /// <summary>True while a scene load waits for the end of the frame.</summary>
         public static bool IsLoading { get { return pendingScene != null; } }
 
+        /// <summary>The objects without a parent, the earliest made first.</summary>
+        public static GameObject[] Roots
+        {
+            get { return objects.Where(o => o.transform.parent == null).ToArray(); }
+        }
+
         /// <summary>Registers the builder that makes a scene's objects when the scene loads.</summary>
         public static void AddScene(string name, Action build)
         {
