@@ -39,27 +39,7 @@ namespace Taps.Example
             menu.SmallDialog = Dialog("SmallDialog");
             menu.MediumDialog = Dialog("MediumDialog");
             var promoCodeDialog = PromoCodeDialog();
-
-            menu.RootPanel = Make("RootPanel", null, "UIPanel");
-            var root = menu.RootPanel.AddComponent<RootPanelScript>();
-            root.subTitle = Label(menu.RootPanel, "SubTitle", "Match the target grid");
-            root.gamesPlayed = Label(menu.RootPanel, "GamesPlayed");
-            root.completed = Label(menu.RootPanel, "Completed");
-            root.timePlayed = Label(menu.RootPanel, "TimePlayed");
-            root.trialExpiredDialog = TrialExpiredDialog(root);
-            Button(menu.RootPanel, "GoToStandardCampaign", menu.GoToStandardCampaign, "Standard Campaign");
-            Button(menu.RootPanel, "GoToAdvancedCampaign", menu.GoToAdvancedCampaign, "Advanced Campaign");
-            Button(menu.RootPanel, "GoToCustomGame", menu.GoToCustomGame, "Custom Game");
-            Button(menu.RootPanel, "GoToSettings", menu.GoToSettings, "Settings");
-            Button(menu.RootPanel, "ShowAbout", root.ShowAbout, "About");
-            root.purchaseButton = Button(menu.RootPanel, "ShowBuyGame", root.ShowBuyGame, "Buy Full Game");
-            root.statsButton = Make("Stats", menu.RootPanel);
-            Button(root.statsButton, "ShowAllLeaderboards", root.ShowAllLeaderboards, "Leaderboards");
-            Button(root.statsButton, "ShowGamesPlayedLeaderboard", root.ShowGamesPlayedLeaderboard, "Games Played");
-            Button(root.statsButton, "ShowTimePlayedLeaderboard", root.ShowTimePlayedLeaderboard, "Time Played");
-            var easterEgg = Make("Do", menu.RootPanel);
-            easterEgg.AddComponent<Text>();
-            easterEgg.AddComponent<Button>().onClick.AddListener(easterEgg.AddComponent<EasterEggController>().Do);
+            RootPanelScript root = null;
 
             menu.CampaignPanel = Panel("CampaignPanel");
             var campaign = menu.CampaignPanel.AddComponent<CampaignGamePanelScript>();
@@ -96,10 +76,32 @@ namespace Taps.Example
             settings.settingLeaderboard = CycleButton(menu.SettingsPanel, "Leaderboards");
             settings.settingSound = CycleButton(menu.SettingsPanel, "Sound");
             settings.settingMusic = CycleButton(menu.SettingsPanel, "Music");
-            settings.extendTrialButton = Button(menu.SettingsPanel, "ShowExtendTrial", root.ShowExtendTrial, "Extend Trial");
+            settings.extendTrialButton = Button(menu.SettingsPanel, "ShowExtendTrial", () => root.ShowExtendTrial(), "Extend Trial");
             settings.promoCodeButton = Button(menu.SettingsPanel, "ShowPromoCode", settings.ShowPromoCode, "Promo Code");
             settings.promoCodeDialog = promoCodeDialog;
             Button(menu.SettingsPanel, "GoToRoot", menu.GoToRoot, "Back");
+
+            // Made after the other panels, which lie over it and are found first when Escape is pressed.
+            menu.RootPanel = Make("RootPanel", null, "UIPanel");
+            root = menu.RootPanel.AddComponent<RootPanelScript>();
+            root.subTitle = Label(menu.RootPanel, "SubTitle", "Match the target grid");
+            root.gamesPlayed = Label(menu.RootPanel, "GamesPlayed");
+            root.completed = Label(menu.RootPanel, "Completed");
+            root.timePlayed = Label(menu.RootPanel, "TimePlayed");
+            root.trialExpiredDialog = TrialExpiredDialog(root);
+            Button(menu.RootPanel, "GoToStandardCampaign", menu.GoToStandardCampaign, "Standard Campaign");
+            Button(menu.RootPanel, "GoToAdvancedCampaign", menu.GoToAdvancedCampaign, "Advanced Campaign");
+            Button(menu.RootPanel, "GoToCustomGame", menu.GoToCustomGame, "Custom Game");
+            Button(menu.RootPanel, "GoToSettings", menu.GoToSettings, "Settings");
+            Button(menu.RootPanel, "ShowAbout", root.ShowAbout, "About");
+            root.purchaseButton = Button(menu.RootPanel, "ShowBuyGame", root.ShowBuyGame, "Buy Full Game");
+            root.statsButton = Make("Stats", menu.RootPanel);
+            Button(root.statsButton, "ShowAllLeaderboards", root.ShowAllLeaderboards, "Leaderboards");
+            Button(root.statsButton, "ShowGamesPlayedLeaderboard", root.ShowGamesPlayedLeaderboard, "Games Played");
+            Button(root.statsButton, "ShowTimePlayedLeaderboard", root.ShowTimePlayedLeaderboard, "Time Played");
+            var easterEgg = Make("Do", menu.RootPanel);
+            easterEgg.AddComponent<Text>();
+            easterEgg.AddComponent<Button>().onClick.AddListener(easterEgg.AddComponent<EasterEggController>().Do);
 
             var app = Make("AppManager");
             // The engine gives a serialized field an empty model until AppManager loads the save.
