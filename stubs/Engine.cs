@@ -73,7 +73,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs one frame: Start for behaviours that have not started, then Update, coroutines,
-        /// LateUpdate and OnGUI; destroys and scene loads asked for take effect at its end.
+        /// LateUpdate and OnGUI, each in the order the objects were made; destroys and scene
+        /// loads asked for take effect at its end.
         /// </summary>
         public static void Frame(float deltaTime)
         {
