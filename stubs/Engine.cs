@@ -29,9 +29,6 @@ namespace UnityEngine
         /// <summary>True once Application.Quit is called; the host ends its loop.</summary>
         public static bool HasQuit { get; internal set; }
 
-        /// <summary>True while a scene load waits for the end of the frame.</summary>
-        public static bool IsLoading { get { return pendingScene != null; } }
-
         /// <summary>The objects without a parent, the earliest made first.</summary>
         public static GameObject[] Roots
         {
