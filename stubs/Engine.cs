@@ -210,6 +210,7 @@ namespace UnityEngine
             return gameObject;
         }
 
+        // OnDestroy is called on each behaviour that was awoken, as it is removed.
         static void Remove(Object target)
         {
             target.destroyed = true;
@@ -217,13 +218,19 @@ namespace UnityEngine
             if (component != null)
             {
                 component.gameObject.components.Remove(component);
+                if (component is MonoBehaviour behaviour && behaviour.awoken)
+                    Call(behaviour, "OnDestroy");
                 return;
             }
             var gameObject = (GameObject)target;
             foreach (var child in gameObject.transform.children.ToList())
                 Remove(child.gameObject);
             foreach (var each in gameObject.components)
+            {
                 each.destroyed = true;
+                if (each is MonoBehaviour behaviour && behaviour.awoken)
+                    Call(behaviour, "OnDestroy");
+            }
             gameObject.transform.SetParent(null);
             objects.Remove(gameObject);
         }

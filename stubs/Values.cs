@@ -100,6 +100,11 @@ namespace UnityEngine
             return (int)Math.Round(value);
         }
 
+        public static int Max(int a, int b)
+        {
+            return Math.Max(a, b);
+        }
+
         public static float Clamp01(float value)
         {
             return Math.Clamp(value, 0f, 1f);

@@ -16,6 +16,10 @@ namespace Taps.FX {
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
 
+        void OnDestroy() {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+        }
+
         void OnSceneLoaded(Scene scene, LoadSceneMode mode) {
             this.BeginFade(FadeDirection.FadeIn);
         }

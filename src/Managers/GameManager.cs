@@ -56,11 +56,12 @@ namespace Taps.Managers
                 .GetComponent<NavigationManager>();
 
             // LoadLevel returns false when it has already redirected to the menu, for an expired
-            // trial or a rating prompt. Banner and Running state are only set up for a real level.
+            // trial or a rating prompt. Banner and Running state are only set up for a real level,
+            // and a level that already matched keeps its GameOver state.
             if (LoadLevel())
             {
                 LoadBannerAds();
-                gameState = GameState.Running;
+                if (gameState != GameState.GameOver) gameState = GameState.Running;
             }
         }
 
@@ -103,8 +104,9 @@ namespace Taps.Managers
             
             // Pixel size is divided by the rounded dpi/160 density factor to get ad size units.
             // For example, at 480 dpi the factor is 3, so a 960x150 px container asks for 320x50.
-            var adSize = new AdSize((int)(rect.rect.width / Mathf.RoundToInt(Screen.dpi / 160f)),
-                (int)(rect.rect.height / Mathf.RoundToInt(Screen.dpi / 160f)));
+            // Below 80 dpi, or an unknown dpi of zero, the factor is taken as 1.
+            var adSize = new AdSize((int)(rect.rect.width / Mathf.Max(1, Mathf.RoundToInt(Screen.dpi / 160f))),
+                (int)(rect.rect.height / Mathf.Max(1, Mathf.RoundToInt(Screen.dpi / 160f))));
             bannerView = new BannerView(key, adSize, AdPosition.Bottom);
 
             // Test devices are registered only when the key equals testKey. Any other key sends a
@@ -150,8 +152,8 @@ namespace Taps.Managers
         public void ResetPlayer()
         {
             playerGrid.GetComponent<GridController>().Reset();
-            CheckGameOver();
             HideDialogs();
+            CheckGameOver();
         }
 
         public void QuitGame()

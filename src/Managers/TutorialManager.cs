@@ -71,9 +71,7 @@ namespace Taps.Managers
                 HandleTap(gameObject);
                 NextStage();
             }
-            // There is no else before this if, so a stage-1 tap is checked again right away
-            // against the stage-2 rule.
-            if (tutorialStage == 2 && tile.x == 2 && tile.y == 1)
+            else if (tutorialStage == 2 && tile.x == 2 && tile.y == 1)
             {
                 HandleTap(gameObject);
                 NextStage();

@@ -151,7 +151,8 @@ namespace Taps.Panels {
 			this.Mode.text = gameMode.ToString() + " Campaign";
 
 			this.CurrentLevelDifficulty.text = this.currentLevelGroup.numTaps + " Tiles";
-			this.CurrentLevelGames.text = this.currentLevelGroup.nextLevel + "/" + this.currentLevelGroup.numLevels;
+			// The final group of a complete campaign is one past its last level, like a previous group.
+			this.CurrentLevelGames.text = (this.currentLevelGroup.nextLevel - (isCampaignComplete ? 1 : 0)) + "/" + this.currentLevelGroup.numLevels;
 			this.CurrentLevelTimes.text = Utilities.FormatTime(this.currentLevelGroup.totalLevelGroupTimeSeconds);
 
 			if(this.previousLevelGroup != null) {
