@@ -70,14 +70,13 @@ namespace Taps.Panels
 
 		void AskToActivateLeaderboards()
 		{
-			var asleepnessInfo = "Would you like to activate online leaderboards to compare your progress globally and with friends?";
+			var leaderboardsInfo = "Would you like to activate online leaderboards to compare your progress globally and with friends?";
 			var buttons = new List<string>()
 			{
 				"Yes",
 				"No"
 			};
-			var dialogOption = true;
-			menuManager.ShowSmallDialog("Activate Leaderboards", asleepnessInfo, DialogType.YesNo, dialogOption, buttons, (DialogController controller, DialogResult result) =>
+			menuManager.ShowSmallDialog("Activate Leaderboards", leaderboardsInfo, DialogType.YesNo, true, buttons, (DialogController controller, DialogResult result) =>
 			{
 				// clear menu as leaderboard callback uses fullscreen dialog
 				menuManager.DeactivateAllUIDialogs();
