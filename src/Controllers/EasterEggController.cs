@@ -245,8 +245,7 @@ namespace Taps.Controllers
 
         private void ShowMessage(string message)
         {
-            string defaultMessage = message;
-            this.textPart.text = defaultMessage;
+            this.textPart.text = message;
             this.textPart.color = new Color(this.textPart.color.r, this.textPart.color.g, this.textPart.color.b, 1);
             // Each new message restarts the full hide countdown.
             this.hideInSeconds = this.hideAfterSeconds;

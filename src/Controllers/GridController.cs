@@ -27,7 +27,7 @@ namespace Taps.Controllers {
                 size = GetComponent<AutoGridLayout>().GetColumnCount();
                 FlatTiles = GetComponentsInChildren<TileController>();
                 for (int i = 0; i < FlatTiles.Length; i++) {
-                    int y = (int)i / size;
+                    int y = i / size;
                     int x = i % size;
                     FlatTiles[i].x = x;
                     FlatTiles[i].y = y;

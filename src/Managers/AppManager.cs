@@ -66,9 +66,7 @@ namespace Taps.Managers {
         }
 
         public string GetAppLink() {
-            var appLink = string.Empty;
-            appLink = Settings.AppLinkGooglePlay;
-            return appLink;
+            return Settings.AppLinkGooglePlay;
         }
 
         void LoadAppModel() {
