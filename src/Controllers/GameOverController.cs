@@ -120,7 +120,7 @@ namespace Taps.Controllers {
                     Advertisement.Show("rewardedVideo", showOptions);
                 } else {
                     ContinueNextGame();
-                };
+                }
             } else {
                 ContinueNextGame();
             }

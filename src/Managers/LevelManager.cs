@@ -21,7 +21,7 @@ namespace Taps.Managers
 
         /// <summary>
         /// This only appends, so calling it on an app model that already has groups duplicates
-        /// them. Every entry is added twice, once in each order of the same arguments.
+        /// them. Every difficulty is added twice, once standard and once mixed.
         /// </summary>
         public void InitLevelGroups()
         {
